@@ -174,6 +174,7 @@ public class AdminPanelScript : MonoBehaviour
                 if (text == "[]")
                 {
                     globalScript.instance.showOkMessage("System message", "Nema registrovanih korisnika");
+                    globalScript.instance.korisnik.poslodavci = new List<globalScript.Poslodavac>();
                     globalScript.instance.stopLoadingTextAnimatio();
                 }
                 else

@@ -13,7 +13,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject();
             copy.instantiated = true;
-            copy.transform.SetParent(parent);
             List<MonoBehaviour> made = new List<MonoBehaviour>();
             for (int i = 0; i < original.components.Count; i++)
             {
@@ -58,11 +57,8 @@ namespace UnityEngine
 
     public class Transform
     {
-        internal Transform parent;
-
         public void SetParent(Transform p)
         {
-            parent = p;
         }
     }
 

@@ -6,7 +6,6 @@ namespace TMPro
     public class TMP_InputField
     {
         public string text = "";
-        public GameObject gameObject = new GameObject();
     }
 
     public class TextMeshProUGUI

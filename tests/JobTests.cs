@@ -175,5 +175,7 @@ public class JobTests : IDisposable
         string empty = Run("click ZaposleniScipt#1.obrisi", "click globalScript.setAnswer 1");
         Assert.Contains("okMessageText: Nema registrovanih korisnika\n", empty);
         Assert.DoesNotContain("ZaposleniScipt", empty);
+        Run();
+        Assert.Empty(globalScript.instance.korisnik.poslodavci);
     }
 }

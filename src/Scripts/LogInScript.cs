@@ -134,6 +134,7 @@ public class LogInScript : MonoBehaviour
                 if (text == "[]")
                 {
                     globalScript.instance.showOkMessage("System message", "Nema registrovanih korisnika");
+                    globalScript.instance.korisnik.poslodavci = new List<Poslodavac>();
                     globalScript.instance.stopLoadingTextAnimatio();
                 }
                 else

@@ -99,7 +99,7 @@ public class AdminPanelScript : MonoBehaviour
         DateTime dateVal;
         try
         {
-            dateVal = new DateTime(Int32.Parse(datum[0]), Int32.Parse((datum[1])), Int32.Parse(datum[2]));
+            dateVal = new DateTime(Int32.Parse(datum[0]), Int32.Parse(datum[1]), Int32.Parse(datum[2]));
         }
         catch (Exception)
         {

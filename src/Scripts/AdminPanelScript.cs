@@ -33,11 +33,11 @@ public class AdminPanelScript : MonoBehaviour
         {
             GameObject go = GameObject.Instantiate(radnikItemPrefab, kontent.transform);
             go.transform.SetParent(kontent.transform);
-            ZaposleniScipt v = go.GetComponent<ZaposleniScipt>();
-            v.ime_firme = globalScript.instance.korisnik.poslodavci[i].ime_firme;
-            v.pretpalcen_do = globalScript.instance.korisnik.poslodavci[i].pretplacen_do;
-            v.moze_da_koristi = globalScript.instance.korisnik.poslodavci[i].moze_da_koristi;
-            v.postavi();
+            ZaposleniScipt item = go.GetComponent<ZaposleniScipt>();
+            item.ime_firme = globalScript.instance.korisnik.poslodavci[i].ime_firme;
+            item.pretpalcen_do = globalScript.instance.korisnik.poslodavci[i].pretplacen_do;
+            item.moze_da_koristi = globalScript.instance.korisnik.poslodavci[i].moze_da_koristi;
+            item.postavi();
         }
     }
     public void PrikaziDodajKorisnika()

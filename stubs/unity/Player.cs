@@ -19,7 +19,7 @@ public class Player
         new Type[] { typeof(LogOut) },
         new Type[] { typeof(LogOut) }
     };
-    const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    const BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     public static float time;
     public static int activeScene;
     public static int sceneToLoad;
@@ -116,7 +116,7 @@ public class Player
         {
             made.Add(Make(new GameObject(), sceneScripts[activeScene][i]));
         }
-        if (activeScene == 2)
+        if (sceneNames[activeScene] == "adminPanel")
         {
             Make(((AdminPanelScript)made[0]).radnikItemPrefab, typeof(ZaposleniScipt));
         }
@@ -153,7 +153,7 @@ public class Player
 
     static void Call(MonoBehaviour script, string name)
     {
-        MethodInfo method = script.GetType().GetMethod(name, fields);
+        MethodInfo method = script.GetType().GetMethod(name, declared);
         if (method == null)
         {
             return;
@@ -175,7 +175,7 @@ public class Player
     static List<FieldInfo> InspectorFields(Type type)
     {
         List<FieldInfo> inspector = new List<FieldInfo>();
-        FieldInfo[] all = type.GetFields(fields);
+        FieldInfo[] all = type.GetFields(declared);
         for (int i = 0; i < all.Length; i++)
         {
             Type fieldType = all[i].FieldType;
@@ -257,7 +257,7 @@ public class Player
         }
         if (words[0] == "type" && path.Length == 2)
         {
-            FieldInfo field = script.GetType().GetField(path[1], fields);
+            FieldInfo field = script.GetType().GetField(path[1], declared);
             TMP_InputField input = field == null ? null : field.GetValue(script) as TMP_InputField;
             if (input == null)
             {
@@ -277,7 +277,7 @@ public class Player
         {
             for (int i = 1; i < path.Length - 1; i++)
             {
-                target = target.GetType().GetField(path[i], fields).GetValue(target);
+                target = target.GetType().GetField(path[i], declared).GetValue(target);
             }
             method = target.GetType().GetMethod(path[path.Length - 1]);
             if (method == null || method.GetParameters().Length != arguments.Length)

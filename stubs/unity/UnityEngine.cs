@@ -57,7 +57,7 @@ namespace UnityEngine
 
     public class Transform
     {
-        public void SetParent(Transform p)
+        public void SetParent(Transform parent)
         {
         }
     }

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of shared/JOBS.md run as a user runs it: typed commands to the player, the backend stand-in on localhost:3333.
+// Each job of the program run as a user runs it: typed commands to the player, the backend stand-in on localhost:3333.
 public class JobTests : IDisposable
 {
     WebApplication server;
